@@ -1,0 +1,30 @@
+using SOLNOTEC.BaseClass;
+using SOLNOTEC.SDK.Extension;
+using SOLNOTEC.SDK.Transaction;
+using SOLNOTEC.SDK.Users;
+using Crestron.RAD.Common.Interfaces;
+using Crestron.RAD.Common.Transports;
+using Crestron.RAD.DeviceTypes.Coverings;
+using Crestron.RAD.DeviceTypes.Tuner;
+
+namespace SOLNOTEC.SDK.Device
+{
+    public class CPLLCSDKDeviceListInterlock : CPLLCSDKDeviceButtonList
+    {
+        public CPLLCSDKDeviceListInterlock(ICPLLCOwner owner, SOLNOTECListButtonsDevice device, string item, int number = 10) : base(owner, device, item, number) { }
+
+        protected override CPLLCSDKExtensionUIButtonList newList(string item, int number)
+        {
+            onConsole?.Invoke(string.Format("{0}: newList {1} {2}.", owner().Name, item, number));
+            return new CPLLCSDKExtensionUIListInterlock(systemProfile(), device().coverType, 100, item, number);
+        }
+
+        public string Current => (_list as CPLLCSDKExtensionUIListInterlock)?.Current ?? string.Empty;
+
+        public void setMode(string mode)
+        {
+            onConsole?.Invoke("setMode: " + owner().Name + " " + mode);
+            (_list as CPLLCSDKExtensionUIListInterlock)?.setMode(mode);
+        }
+    }
+}
