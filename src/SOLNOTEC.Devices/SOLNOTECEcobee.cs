@@ -358,7 +358,7 @@ namespace SOLNOTEC.Devices
 					Devices[oThermostat.identifier] = oDevice;
 				}
 			}
-			bool bChanged = oDevice.applyUpdate(oThermostat);
+			bool bChanged = oDevice.Refresh(oThermostat);
 			if (bNew) {
 				if (onConsole != null) onConsole($"Updating {oDevice}");
 				onAdd?.Invoke(oDevice);

@@ -1,11 +1,5 @@
 using SOLNOTEC.BaseClass;
 using SOLNOTEC.SDK.Extension;
-using SOLNOTEC.SDK.Transaction;
-using SOLNOTEC.SDK.Users;
-using Crestron.RAD.Common.Interfaces;
-using Crestron.RAD.Common.Transports;
-using Crestron.RAD.DeviceTypes.Coverings;
-using Crestron.RAD.DeviceTypes.Tuner;
 
 namespace SOLNOTEC.SDK.Device
 {
