@@ -44,6 +44,8 @@ namespace SOLNOTEC.Devices
 		DateTime oTokenUntil = DateTime.MinValue;
 		int iPollingSeconds = 180;    // Poll interval in seconds.
 		string strRefreshToken = string.Empty;
+		string strApiUrl = cApiUrl;
+		string strAuthUrl = cAuthUrl;
 
 		/// <summary>Called with the refresh token whenever it is obtained or rotated, so the application can store it and later links can avoid a new sign-in.</summary>
 		public Action<String> onToken;
@@ -57,6 +59,18 @@ namespace SOLNOTEC.Devices
 		public override int pollingSeconds {
 			get { return iPollingSeconds; }
 			set { iPollingSeconds = value; }
+		}
+
+		/// <summary>Base URL of the ecobee cloud API (default cApiUrl).</summary>
+		public string apiUrl {
+			get { return strApiUrl; }
+			set { strApiUrl = value; }
+		}
+
+		/// <summary>Base URL of the ecobee authentication service (default cAuthUrl).</summary>
+		public string authUrl {
+			get { return strAuthUrl; }
+			set { strAuthUrl = value; }
 		}
 
 		/// <summary>Latest refresh token - set by the application (via Link) and updated whenever the token is rotated on refresh.</summary>
@@ -114,7 +128,7 @@ namespace SOLNOTEC.Devices
 				oCloudApi = new SOLNOTECHttp(bauth: false, bcookies: true);
 				oCloudApi.onConsole = onConsole;
 				oCloudApi.onException = onException;
-				oCloudApi.Link(cApiUrl, timeoutSeconds: (20));
+				oCloudApi.Link(apiUrl, timeoutSeconds: (20));
 				lock (oSession) {
 					if (!Authenticate()) return false;
 				}
@@ -191,7 +205,7 @@ namespace SOLNOTEC.Devices
 			SOLNOTECHttp oClient = new SOLNOTECHttp(bauth: true, bcookies: false);
 			oClient.onConsole = onConsole;
 			oClient.onException = onException;
-			oClient.Link(cAuthUrl, timeoutSeconds: 20);
+			oClient.Link(authUrl, timeoutSeconds: 20);
 			return oClient;
 		}
 
