@@ -426,7 +426,7 @@ namespace SOLNOTEC.Devices
 				case "nextTransition":
 					oParams["holdType"] = "nextTransition"; break;
 				case "indefinite":
-					oParams["holdType"] = "holdHours"; oParams["holdHours"] = 2; break;
+					oParams["holdType"] = "indefinite"; break;
 				case "holdHours":
 					oParams["holdType"] = "holdHours"; oParams["holdHours"] = 4; break;
 				default:

@@ -236,7 +236,10 @@ namespace SOLNOTEC.Stubs
                 runtime["desiredHeat"] = (climate?["heatTemp"] ?? parameters["heatHoldTemp"] ?? runtime["desiredHeat"]).DeepClone();
                 runtime["desiredCool"] = (climate?["coolTemp"] ?? parameters["coolHoldTemp"] ?? runtime["desiredCool"]).DeepClone();
                 runtime["desiredFanMode"] = (parameters["fan"] ?? runtime["desiredFanMode"]).DeepClone();
-                thermostat["events"] = new JsonArray(new JsonObject { ["type"] = "hold", ["name"] = "auto", ["running"] = true, ["holdClimateRef"] = climateRef ?? "" });
+                // An indefinite hold ends in 2035, as ecobee's do; a holdHours hold ends that many hours from now.
+                var end = (string)parameters["holdType"] == "indefinite" ? new DateTime(2035, 1, 1) : DateTime.Now.AddHours((int?)parameters["holdHours"] ?? 0);
+                thermostat["events"] = new JsonArray(new JsonObject { ["type"] = "hold", ["name"] = "auto", ["running"] = true, ["holdClimateRef"] = climateRef ?? "",
+                    ["endDate"] = end.ToString("yyyy-MM-dd"), ["endTime"] = end.ToString("HH:mm:ss") });
                 return true;
             }
             if (type == "resumeProgram" && climate != null)

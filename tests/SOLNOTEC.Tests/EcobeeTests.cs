@@ -131,6 +131,8 @@ namespace SOLNOTEC.Tests
             chalet.setHeatTemp(21.5);
             chalet.sync();
             Assert.Equal(707, (int)_cloud.Thermostat(Chalet)["runtime"]["desiredHeat"]);
+            // The Chalet's hold action is indefinite: its hold has no end.
+            Assert.Equal("2035-01-01", (string)_cloud.Thermostat(Chalet)["events"][0]["endDate"]);
             Assert.Equal(21.5, chalet.heat.value);
         }
 
