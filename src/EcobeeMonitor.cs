@@ -165,13 +165,13 @@ namespace SOLNOTEC.Devices
 
         internal double ConvertTemperature(int temp)
         {
-            var a = temp / 10.0;
+            var fahrenheit = temp / 10.0;
             if (!isCentigrade)
             {
-                return Math.Round(a, 1);
+                return Math.Round(fahrenheit, 1);
             }
 
-            return Math.Round((a - 32.0) * 5.0 / 9.0 * 2.0, MidpointRounding.AwayFromZero) / 2.0;
+            return Math.Round((fahrenheit - 32.0) * 5.0 / 9.0 * 2.0, MidpointRounding.AwayFromZero) / 2.0;
         }
 
         internal int ConvertTemperature(double temp)
@@ -235,13 +235,13 @@ namespace SOLNOTEC.Devices
             onConsole?.Invoke(string.Format(ah.hb(-1008502506), Name, temp));
 
             var newTemp = ConvertTemperature(temp);
-            var newAuto = coolApi;
-            if (acMode == ah.hb(-1008507751) && newAuto < newTemp + minDelta)
+            var newCool = coolApi;
+            if (acMode == ah.hb(-1008507751) && newCool < newTemp + minDelta)
             {
-                newAuto = newTemp + minDelta;
+                newCool = newTemp + minDelta;
             }
 
-            _owner.setHold(this, newTemp, newAuto, fanApi);
+            _owner.setHold(this, newTemp, newCool, fanApi);
         }
 
         public override void setCoolTemp(double temp)
@@ -249,13 +249,13 @@ namespace SOLNOTEC.Devices
             onConsole?.Invoke(string.Format(ah.hb(-1008502484), Name, temp));
 
             var newTemp = ConvertTemperature(temp);
-            var newAuto = heatApi;
-            if (acMode == ah.hb(-1008507751) && newAuto > newTemp - minDelta)
+            var newHeat = heatApi;
+            if (acMode == ah.hb(-1008507751) && newHeat > newTemp - minDelta)
             {
-                newAuto = newTemp - minDelta;
+                newHeat = newTemp - minDelta;
             }
 
-            _owner.setHold(this, newAuto, newTemp, fanApi);
+            _owner.setHold(this, newHeat, newTemp, fanApi);
         }
 
         public override void setAutoTemp(double temp)
@@ -426,11 +426,11 @@ namespace SOLNOTEC.Devices
 
             currentFanMode = Translate(fanModes, fanApi);
             
-            var events = thermostat.events?.FirstOrDefault(r => r.running ?? false);
-            currentSmart = events == null ? 
+            var runningEvent = thermostat.events?.FirstOrDefault(r => r.running ?? false);
+            currentSmart = runningEvent == null ? 
                 ah.hb(-1008502376) : 
-                !string.IsNullOrEmpty(events.holdClimateRef) ? 
-                    Translate(smartModes, events.holdClimateRef) : 
+                !string.IsNullOrEmpty(runningEvent.holdClimateRef) ? 
+                    Translate(smartModes, runningEvent.holdClimateRef) : 
                     ah.hb(-1008502385);
 
             setEquipment(thermostat.equipmentStatus ?? string.Empty);
