@@ -44,7 +44,7 @@ namespace SOLNOTEC.Devices
             ID = thermostat.identifier;
             SerialNumber = thermostat.identifier;
             Manufacturer = ah.hb(-1008507764);
-            Name = (string.IsNullOrEmpty(thermostat.name)) ? thermostat.identifier : thermostat.name;
+            Name = string.IsNullOrEmpty(thermostat.name) ? thermostat.identifier : thermostat.name;
             isCentigrade = thermostat.settings?.useCelsius ?? false;
 
             hasThermostat = true;
@@ -144,7 +144,7 @@ namespace SOLNOTEC.Devices
         {
             onConsole?.Invoke(ah.hb(-1008507192) + Name + ah.hb(-1008502347));
 
-            var step = (isCentigrade) ? 0.5 : 1.0;
+            var step = isCentigrade ? 0.5 : 1.0;
             
             heat.min = ConvertTemperature(input?.heatRangeLow ?? 450);
             heat.max = ConvertTemperature(input?.heatRangeHigh ?? 790);
@@ -176,7 +176,7 @@ namespace SOLNOTEC.Devices
 
         internal int ConvertTemperature(double temp)
         {
-            return (int)Math.Round(((isCentigrade) ? temp * 9.0 / 5.0 + 32.0 : temp) * 10.0, MidpointRounding.AwayFromZero);
+            return (int)Math.Round((isCentigrade ? temp * 9.0 / 5.0 + 32.0 : temp) * 10.0, MidpointRounding.AwayFromZero);
         }
 
         #endregion
@@ -262,16 +262,15 @@ namespace SOLNOTEC.Devices
         {
             onConsole?.Invoke(string.Format(ah.hb(-1008502454), Name, temp, acMode));
 
-            var mode = acMode;
-            if (mode == ah.hb(-1008507348))
+            if (acMode == ah.hb(-1008507348))
             {
                 setCoolTemp(temp);
                 return;
             }
 
-            if (mode == ah.hb(-1008507751))
+            if (acMode == ah.hb(-1008507751))
             {
-                var delta = (Math.Max(coolApi - heatApi, minDelta) / 2);
+                var delta = Math.Max(coolApi - heatApi, minDelta) / 2;
                 var newTemp = ConvertTemperature(temp);
                 _owner.setHold(this, newTemp - delta, newTemp + delta, fanApi);
                 return;
@@ -364,7 +363,7 @@ namespace SOLNOTEC.Devices
             hasCurrentTemp = runtime?.actualTemperature != null;
             if (hasCurrentTemp)
             {
-                currentTemp = Math.Round((isCentigrade) ? 
+                currentTemp = Math.Round(isCentigrade ? 
                     ((runtime.actualTemperature.Value / 10.0) - 32.0) * 5.0 / 9.0 : 
                     runtime.actualTemperature.Value / 10.0, 1);
             }
@@ -379,7 +378,7 @@ namespace SOLNOTEC.Devices
                 acMode = settings.hvacMode;
             }
 
-            isOn = (acMode != ah.hb(-1008507367));
+            isOn = acMode != ah.hb(-1008507367);
             currentMode = Translate(acMode);
 
             if (settings?.heatCoolMinDelta != null)
@@ -405,12 +404,11 @@ namespace SOLNOTEC.Devices
             heat.value = ConvertTemperature(heatApi);
             cool.value = ConvertTemperature(coolApi);
 
-            var mode = acMode;
-            if (mode == ah.hb(-1008507348))
+            if (acMode == ah.hb(-1008507348))
             {
                 auto.value = cool.value;
             }
-            else if (mode == ah.hb(-1008507751))
+            else if (acMode == ah.hb(-1008507751))
             {
                 auto.value = ConvertTemperature((heatApi + coolApi) / 2);
             }
@@ -439,7 +437,7 @@ namespace SOLNOTEC.Devices
 
         #endregion
     }
-};
+}
 namespace SOLNOTEC.Devices
 {
     public class EcobeeJSONClimate

@@ -128,7 +128,7 @@ namespace SOLNOTEC.Devices
 				oCloudApi = new SOLNOTECHttp(bauth: false, bcookies: true);
 				oCloudApi.onConsole = onConsole;
 				oCloudApi.onException = onException;
-				oCloudApi.Link(apiUrl, timeoutSeconds: (20));
+				oCloudApi.Link(apiUrl, timeoutSeconds: 20);
 				lock (oSession) {
 					if (!Authenticate()) return false;
 				}
@@ -218,7 +218,7 @@ namespace SOLNOTEC.Devices
 					{ "refresh_token", refreshToken },
 					{ "client_id", cClientId },
 				};
-				EcobeeJSONToken oToken = oClient.postJSON<EcobeeJSONToken>("token", oForm, replace: (1));
+				EcobeeJSONToken oToken = oClient.postJSON<EcobeeJSONToken>("token", oForm, replace: 1);
 				if (StoreToken(oToken)) return true;
 				HttpStatusCode? oStatus = oClient.Response?.StatusCode;
 				if (oStatus == HttpStatusCode.BadRequest || oStatus == HttpStatusCode.Unauthorized || oStatus == HttpStatusCode.Forbidden) {
@@ -302,7 +302,7 @@ namespace SOLNOTEC.Devices
 						{ "client_id", cClientId },
 						{ "redirect_uri", cRedirect },
 					};
-					EcobeeJSONToken oToken = oClient.postJSON<EcobeeJSONToken>("token", oForm, replace: (1));
+					EcobeeJSONToken oToken = oClient.postJSON<EcobeeJSONToken>("token", oForm, replace: 1);
 					if (StoreToken(oToken)) return true;
 					if (onError != null) onError($"Could not obtain an access token ({(int?)oClient.Response?.StatusCode})");
 				}
@@ -319,7 +319,7 @@ namespace SOLNOTEC.Devices
 		int ApiStatusCode() {
 			try {
 				int? iCode = oCloudApi.getContentJSON<EcobeeJSONResponse>()?.status?.code;
-				return iCode ?? (-1);
+				return iCode ?? -1;
 			} catch {
 				return -1;
 			}
