@@ -163,9 +163,9 @@ namespace SOLNOTEC.Devices
 		/// <summary>oAuth helper - joins key/value pairs into a form-encoded body.</summary>
 		static string FormPost(string[] aPairs) {
 			StringBuilder oBody = new StringBuilder();
-			for (int iFact = 0; iFact + 1 < aPairs.Length; iFact += 2) {
+			for (int iKey = 0; iKey + 1 < aPairs.Length; iKey += 2) {
 				if (oBody.Length > 0) oBody.Append('&');
-				oBody.Append(Uri.EscapeDataString(aPairs[iFact])).Append('=').Append(Uri.EscapeDataString(aPairs[iFact + 1] ?? ""));
+				oBody.Append(Uri.EscapeDataString(aPairs[iKey])).Append('=').Append(Uri.EscapeDataString(aPairs[iKey + 1] ?? ""));
 			}
 			return oBody.ToString();
 		}
